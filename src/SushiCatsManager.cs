@@ -837,7 +837,7 @@ public class SushiCatsManager : MonoBehaviour
         if (resultPanel.activeSelf)
         {
             resultCoin.gameObject.AddComponent<AddCoinCounting>();
-            topCoin.GetComponent<AddCoinCounting>().AddUnit = 10;
+            resultCoin.GetComponent<AddCoinCounting>().AddUnit = 10;
             resultCoin.GetComponent<AddCoinCounting>().AddNumber = rewardCoin;
             bonusResult.GetComponent<Text>().text = "BONUS +" + rewardCoin;
             bonusResult.SetActive(true);
