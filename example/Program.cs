@@ -2,7 +2,6 @@
 // the device's values, runs the frame loop and turns each input line into a button press, a key or a wait.
 // Usage: Example WIDTHxHEIGHT LANGUAGE PLATFORM [SAVE_FOLDER], then one command a line on standard input.
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

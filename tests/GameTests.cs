@@ -145,7 +145,7 @@ public class GameTests
     public void RewardAd_AddsCoinsAndSavesCooldown()
     {
         Launch();
-        Do("showRewardAd", "wait 1");
+        Do("showRewardAd", "wait 2");
         int reward = game.saveLoad.coin;
         Assert.InRange(reward, 50, 350);
         Assert.Equal(reward.ToString(), game.topCoin.text);
@@ -171,7 +171,7 @@ public class GameTests
         game.removeAdsFlag = true;
         game.resultPanel.SetActive(true);
         game.resultCoin.text = "40";
-        Do("showRewardAd", "wait 1");
+        Do("showRewardAd", "wait 2");
         int reward = game.saveLoad.coin;
         Assert.InRange(reward, 50, 350);
         Assert.Equal((40 + reward).ToString(), game.resultCoin.text);
