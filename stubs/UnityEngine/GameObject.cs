@@ -215,12 +215,13 @@ namespace UnityEngine
                     Send(behaviour, "Update");
                 }
             }
+            // A timer runs in the frame that reaches its time.
+            Time.time += Time.deltaTime;
             foreach (var due in invokes.FindAll(i => i.time <= Time.time))
             {
                 invokes.Remove(due);
                 Send(due.behaviour, due.methodName);
             }
-            Time.time += Time.deltaTime;
             Input.keyDown = KeyCode.None;
         }
 
