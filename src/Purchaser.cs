@@ -7,7 +7,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     public SushiCatsManager _scM;
 
     // The one non-consumable product: removing the ads.
-    public static string kProductIDRemoveAds = "removeads";
+    string removeAdsProductId = "removeads";
 
     IStoreController m_StoreController;
     IExtensionProvider m_StoreExtensionProvider;
@@ -17,7 +17,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
     void Start()
     {
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-        builder.AddProduct(kProductIDRemoveAds, ProductType.NonConsumable);
+        builder.AddProduct(removeAdsProductId, ProductType.NonConsumable);
         UnityPurchasing.Initialize(this, builder);
     }
 
@@ -28,7 +28,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             Debug.Log("Purchase failed: the store is not initialized.");
             return;
         }
-        m_StoreController.InitiatePurchase(kProductIDRemoveAds);
+        m_StoreController.InitiatePurchase(removeAdsProductId);
     }
 
     public void RestorePurchases()
