@@ -24,8 +24,15 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId) { }
 
-        public void LoadAd(AdRequest request) { loaded = true; }
-        public bool IsLoaded() { return loaded; }
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
 
         public void Show()
         {
@@ -42,8 +49,15 @@ namespace GoogleMobileAds.Api
 
         public RewardedAd(string adUnitId) { }
 
-        public void LoadAd(AdRequest request) { loaded = true; }
-        public bool IsLoaded() { return loaded; }
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
 
         public void Show()
         {

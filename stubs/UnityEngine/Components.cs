@@ -29,7 +29,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
     public class Rigidbody2D : Component
     {
@@ -49,8 +49,15 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 operator /(Vector2 v, float d) { return new Vector2(v.x / d, v.y / d); }
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")"; }
+        public static Vector2 operator /(Vector2 v, float d)
+        {
+            return new Vector2(v.x / d, v.y / d);
+        }
+
+        public override string ToString()
+        {
+            return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")";
+        }
     }
 
     public struct Vector3
@@ -65,15 +72,33 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")"; }
+        public static Vector3 operator +(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+        }
+
+        public static Vector3 operator -(Vector3 a, Vector3 b)
+        {
+            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+        }
+
+        public override string ToString()
+        {
+            return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")";
+        }
     }
 
     public static class Mathf
     {
-        public static int Abs(int value) { return Math.Abs(value); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+        public static int Abs(int value)
+        {
+            return Math.Abs(value);
+        }
+
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f);
+        }
     }
 
     public static class Debug
@@ -163,10 +188,25 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key, int defaultValue) { return Prefs.TryGetValue(key, out string value) ? int.Parse(value) : defaultValue; }
-        public static void SetInt(string key, int value) { Prefs[key] = value.ToString(); }
-        public static string GetString(string key, string defaultValue) { return Prefs.TryGetValue(key, out string value) ? value : defaultValue; }
-        public static void SetString(string key, string value) { Prefs[key] = value; }
+        public static int GetInt(string key, int defaultValue)
+        {
+            return Prefs.TryGetValue(key, out string value) ? int.Parse(value) : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            Prefs[key] = value.ToString();
+        }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            return Prefs.TryGetValue(key, out string value) ? value : defaultValue;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            Prefs[key] = value;
+        }
 
         public static void Save()
         {
