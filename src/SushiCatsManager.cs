@@ -90,8 +90,8 @@ public class SushiCatsManager : MonoBehaviour
     public string leaderboard;
 
     /// <summary>
-    /// Reschedules itself every second through Invoke. The first tick runs before saveLoad.Load()
-    /// in Start.
+    /// Reschedules itself every second through Invoke. The first tick runs in Start, right after
+    /// saveLoad.Load().
     /// </summary>
     void refreshSystemTime()
     {
@@ -215,10 +215,10 @@ public class SushiCatsManager : MonoBehaviour
     void Start()
     {
         
-        refreshSystemTime();
         Application.targetFrameRate = 60;
 
         saveLoad.Load();
+        refreshSystemTime();
 
         // locale 0 means unset. It is chosen once from the system language (Korean gives 1,
         // anything else gives 2) and saved.

@@ -156,6 +156,7 @@ public class GameTests
         Assert.Matches(@"^14 : \d+$", game.shopAdbtn_Deactive.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
 
         Launch();
+        Assert.False(game.bonusAdBtn.activeSelf || game.shopAdBtn_Active.activeSelf);
         Do("wait 1.1");
         Assert.Equal(reward, game.saveLoad.coin);
         Assert.False(game.bonusAdBtn.activeSelf);
