@@ -103,7 +103,7 @@ public class SushiCatsManager : MonoBehaviour
         // This value is negative while the cooldown runs (now minus a future time), hence
         // Mathf.Abs below. Minutes and Seconds are unpadded components, so 9 min 5 s left shows "9
         // : 5".
-        TimeSpan timeToGoMinutes = DateTime.Now - saveLoad.nextAdsTime;
+        TimeSpan timeToGo = DateTime.Now - saveLoad.nextAdsTime;
 
         if (DateTime.Now > saveLoad.nextAdsTime)
         {
@@ -122,7 +122,7 @@ public class SushiCatsManager : MonoBehaviour
             // The countdown text is only rewritten while the store is open.
             if (storePanel.activeSelf)
             {
-                shopAdbtn_Deactive.transform.GetChild(0).GetComponent<Text>().text = Mathf.Abs(timeToGoMinutes.Minutes) + " : " + Mathf.Abs(timeToGoMinutes.Seconds);
+                shopAdbtn_Deactive.transform.GetChild(0).GetComponent<Text>().text = Mathf.Abs(timeToGo.Minutes) + " : " + Mathf.Abs(timeToGo.Seconds);
             }
         }
     }
@@ -675,10 +675,10 @@ public class SushiCatsManager : MonoBehaviour
 
         // Expects button names like "FlagBtn3", which maps to slot 8. Any non-numeric remainder
         // makes Convert.ToInt32 throw.
-        int numTmp = Convert.ToInt32(targetObj.name.Replace("FlagBtn", string.Empty)) + 5;
-        saveLoad.sushi_placed[numTmp] = !saveLoad.sushi_placed[numTmp];
+        int slot = Convert.ToInt32(targetObj.name.Replace("FlagBtn", string.Empty)) + 5;
+        saveLoad.sushi_placed[slot] = !saveLoad.sushi_placed[slot];
         saveLoad.Save();
-        targetObj.transform.GetChild(0).gameObject.SetActive(saveLoad.sushi_placed[numTmp]);
+        targetObj.transform.GetChild(0).gameObject.SetActive(saveLoad.sushi_placed[slot]);
     }
 
     public void FreezeSushi()
@@ -895,12 +895,12 @@ public class SushiCatsManager : MonoBehaviour
 
         // Every stacked body becomes Dynamic with gravity 0.05 and its velocity cut to 1/100, so
         // the stack drifts slowly during the 1 s zoom instead of collapsing.
-        Rigidbody2D[] arr_rr = _rgM.stackParent.GetComponentsInChildren<Rigidbody2D>();
-        for (int i = 0; i < arr_rr.Length; i++)
+        Rigidbody2D[] stackBodies = _rgM.stackParent.GetComponentsInChildren<Rigidbody2D>();
+        for (int i = 0; i < stackBodies.Length; i++)
         {
-            arr_rr[i].gravityScale = 0.05f;
-            arr_rr[i].velocity = arr_rr[i].velocity / 100f;
-            arr_rr[i].bodyType = RigidbodyType2D.Dynamic;
+            stackBodies[i].gravityScale = 0.05f;
+            stackBodies[i].velocity = stackBodies[i].velocity / 100f;
+            stackBodies[i].bodyType = RigidbodyType2D.Dynamic;
         }
 
         // Only a strictly higher count replaces the best score. It is stored and reported here,
