@@ -142,7 +142,7 @@ public class SushiCatsManager : MonoBehaviour
         // Finds the smallest n for which aspect * n, rounded to 2 decimals, is a whole number, and
         // returns (aspect * n, n). For example, 1080 x 2220 gives 0.4865 and n = 37, so (18, 37);
         // 1080 x 2160 gives (1, 2); 1080 x 2340 gives (6, 13).
-        float aspect = (float)x / (float)y;
+        float aspect = (float)x / y;
         int n = 0;
         do
         {
@@ -309,8 +309,7 @@ public class SushiCatsManager : MonoBehaviour
         refreshAppearSushi();
 
 
-        bool flag = NPBinding.GameServices.IsAvailable();
-        if(!flag)
+        if(!NPBinding.GameServices.IsAvailable())
         {
             Debug.Log("false!!!!!!!!!!!");
         }
@@ -1046,7 +1045,7 @@ public class SushiCatsManager : MonoBehaviour
         }
         resultScore.text = _rgM.stackCount.ToString();
         // Integer division floors to a multiple of 10, so 47 becomes 40 and 9 becomes 0.
-        resultCoin.text = ((_rgM.stackCount) / 10 * 10).ToString();
+        resultCoin.text = (_rgM.stackCount / 10 * 10).ToString();
         resultBestScore.text = saveLoad.bestscore.ToString();
         topBestScore.text = saveLoad.bestscore.ToString();
         resultPanel.SetActive(true);
